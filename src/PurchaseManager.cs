@@ -356,6 +356,7 @@ public class PurchaseManager : MonoBehaviour {
         if (PlayerPrefs.GetInt(pp_isAlreadyUnlock) == 0)
         {
             SaveLastPlayerName(name);
+            IStore.Give(name, 1);
             PlayerPrefs.SetInt(pp_isAlreadyUnlock, 1);
         }
     }

@@ -145,9 +145,18 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
+    /// <summary>material gives this renderer its own copy of the shared one, as Unity does.</summary>
     public class MeshRenderer : Component
     {
-        public Material material;
+        public Material sharedMaterial;
+        [NonSerialized] Material instance;
+        public Material material {
+            get {
+                if (instance == null) instance = new Material { name = sharedMaterial == null ? "" : sharedMaterial.name, color = sharedMaterial == null ? Color.white : sharedMaterial.color };
+                return instance;
+            }
+            set { sharedMaterial = instance = value; }
+        }
     }
 
     public class Sprite : Object { }
@@ -225,12 +234,14 @@ namespace UnityEngine
         public void Apply() { }
     }
 
-    /// <summary>Fetches with HttpClient; isDone once the answer (or the failure) is in.</summary>
+    /// <summary>Fetches with HttpClient; a coroutine that yields it resumes once the answer (or the
+    /// failure) is in, within the frame.</summary>
     public class WWW
     {
         byte[] bytes;
+        internal readonly System.Threading.Tasks.Task fetch;
         public string error { get; private set; }
-        public bool isDone { get; private set; }
+        public bool isDone { get { return fetch.IsCompleted; } }
         public string text { get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture {
             get {
@@ -242,10 +253,10 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            Fetch(url);
+            fetch = Fetch(url);
         }
 
-        async void Fetch(string url)
+        async System.Threading.Tasks.Task Fetch(string url)
         {
             try {
                 using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) }) {
@@ -256,7 +267,6 @@ namespace UnityEngine
             } catch (Exception e) {
                 error = e.Message;
             }
-            isDone = true;
         }
     }
 }

@@ -437,7 +437,7 @@ namespace UnityEngine
                 else if (endOfFrame) ready = false;
                 else if (c.wait is WaitForSeconds) ready = Time.time >= c.resumeAt - 1e-5f;
                 else if (c.wait is Coroutine inner) ready = inner.done;
-                else if (c.wait is WWW www) ready = www.isDone;
+                else if (c.wait is WWW www) ready = www.fetch.Wait(TimeSpan.FromSeconds(15));
                 else ready = frame >= c.readyFrame;
                 if (ready) Step(c);
             }

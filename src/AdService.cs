@@ -1,0 +1,4 @@
+public class AdService
+{
+    public static bool hideFeatureAd = false;
+}

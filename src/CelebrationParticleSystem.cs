@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The new-best celebration: plays its particles when shown; Disable ends it.
+/// </summary>
+public class CelebrationParticleSystem : MonoBehaviour
+{
+    public ParticleSystem particle;
+
+    void OnEnable()
+    {
+        if (particle != null) particle.Play();
+    }
+
+    public void Disable()
+    {
+        gameObject.SetActive(false);
+    }
+}

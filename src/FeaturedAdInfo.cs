@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public struct FeaturedAdInfo {
+    public Texture2D texture;
+    public bool isBroken;
+}

@@ -1,0 +1,4 @@
+public struct Url {
+    public string android;
+    public string ios;
+}
