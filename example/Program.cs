@@ -65,9 +65,10 @@ public static class Program
         Host.Frame();
     }
 
-    /// <summary>Clicks the active object of that name: its enabled Button, else its IPointerClickHandler.</summary>
+    /// <summary>After a frame drawn, clicks the active object of that name: its enabled Button, else its IPointerClickHandler.</summary>
     public static void Click(string name)
     {
+        Host.Frame();
         if (EventSystem.current != null && !EventSystem.current.enabled) return;
         foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name)) {
             Button button = g.GetComponent<Button>();
@@ -85,9 +86,10 @@ public static class Program
         Console.WriteLine("nothing to click named " + name);
     }
 
-    /// <summary>Prints the screen: the scene and every active text and picture with what it shows.</summary>
+    /// <summary>Draws a frame and prints the screen: the scene and every active text and picture with what it shows.</summary>
     public static void Look()
     {
+        Host.Frame();
         Console.WriteLine("[scene] " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>()) {
             string shows = null;

@@ -37,6 +37,7 @@ public class IStore
         if (GetBalance("vc") < ITEM_PRICE) return false;
         Give("vc", -ITEM_PRICE);
         Give(id, 1);
+        PurchaseManager.Insatnce.UpdateBalance();
         return true;
     }
 

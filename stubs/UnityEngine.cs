@@ -628,7 +628,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Component) && t != typeof(object); t = t.BaseType) {
                 bool engineType = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     if (!engineType && !((f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
