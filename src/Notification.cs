@@ -320,7 +320,7 @@ public class Notification : MonoBehaviour
 
                     ClosePopUp((isClosed) =>
                     {
-                        Application.OpenURL("https://play.google.com/store/apps/details?id=com.ralvetro.dropple");
+                        Application.OpenURL(CONSTANT.RATE_URL);
                         isClicked = false;
                         // After rating, the prompt is suppressed for good.
                         RateApp.isNeedToShow = false;

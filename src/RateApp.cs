@@ -27,6 +27,6 @@ public class RateApp : MonoBehaviour {
 
 	public static void Rate(){
         PlayerPrefs.SetInt(REVIEW_KEY, 1);
-        Application.OpenURL("https://play.google.com/store/apps/details?id=com.thecyravan.dropple");
+        Application.OpenURL(CONSTANT.RATE_URL);
 	}
 }

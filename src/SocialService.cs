@@ -280,22 +280,22 @@ public class SocialService : MonoBehaviour {
     public static void SetScore(int score, string game_mode_name) {
         if (Social.localUser.authenticated) {
             if (game_mode_name == "classic") {
-                Social.ReportScore(score, "LEADERBOARD_ID_CLASSIC", (bool success) => {});
+                Social.ReportScore(score, CONSTANT.LEADERBOARD_ID_CLASSIC, (bool success) => {});
             }
             if (game_mode_name == "reverse") {
-                Social.ReportScore(score, "LEADERBOARD_ID_REVERSE", (bool success) => {});
+                Social.ReportScore(score, CONSTANT.LEADERBOARD_ID_REVERSE, (bool success) => {});
             }
             if (game_mode_name == "flat") {
-                Social.ReportScore(score, "LEADERBOARD_ID_FLAT", (bool success) => {});
+                Social.ReportScore(score, CONSTANT.LEADERBOARD_ID_FLAT, (bool success) => {});
             }
             if (game_mode_name == "vanish") {
-                Social.ReportScore(score, "LEADERBOARD_ID_VANISH", (bool success) => {});
+                Social.ReportScore(score, CONSTANT.LEADERBOARD_ID_VANISH, (bool success) => {});
             }
             if (game_mode_name == "slash") {
-                Social.ReportScore(score, "LEADERBOARD_ID_SLASH", (bool success) => {});
+                Social.ReportScore(score, CONSTANT.LEADERBOARD_ID_SLASH, (bool success) => {});
             }
             if (game_mode_name == "one_chance") {
-                Social.ReportScore(score, "LEADERBOARD_ID_ONE_CHANCE", (bool success) => {});
+                Social.ReportScore(score, CONSTANT.LEADERBOARD_ID_ONE_CHANCE, (bool success) => {});
             }
         }
     }
