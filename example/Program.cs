@@ -65,7 +65,8 @@ public static class Program
         Host.Frame();
     }
 
-    /// <summary>After a frame drawn, clicks the active object of that name: its enabled Button, else its IPointerClickHandler.</summary>
+    /// <summary>After a frame drawn, clicks the active object of that name: its enabled Button, else its
+    /// IPointerClickHandler; an exception is printed, as the event system logs it.</summary>
     public static void Click(string name)
     {
         Host.Frame();
@@ -73,12 +74,13 @@ public static class Program
         foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name)) {
             Button button = g.GetComponent<Button>();
             IPointerClickHandler handler = g.GetComponent<IPointerClickHandler>();
-            if (button != null && button.enabled && button.interactable) {
-                button.onClick.Invoke();
-            } else if (handler != null) {
-                handler.OnPointerClick(new PointerEventData(EventSystem.current));
-            } else {
-                continue;
+            if (button == null || !button.enabled || !button.interactable) button = null;
+            if (button == null && handler == null) continue;
+            try {
+                if (button != null) button.onClick.Invoke();
+                else handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            } catch (Exception e) {
+                Console.Error.WriteLine("[exception] " + e);
             }
             Host.Frame();
             return;
