@@ -110,9 +110,13 @@ public class StairManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// True while the Body of the stair ahead of the ball stands near its node, sliding or frozen
+    /// there (the tutorial then lets a tap count).
+    /// </summary>
     public bool IsToFreezeStairBody()
     {
-        Stair stair = MovingStair();
+        Stair stair = stairs.Find((s) => s != null && s.node == GamePlay.Instance.currentNode.nextNode);
         return stair != null && Mathf.Abs(stair.Offset) <= freezeDistance;
     }
 
