@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
         Program.Start(dataPath);
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Console.SetOut(console);
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
