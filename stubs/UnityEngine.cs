@@ -148,8 +148,6 @@ namespace UnityEngine
             set { localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
         public Vector3 lossyScale { get { return parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
         public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
@@ -236,7 +234,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && pressed && !wasPressed; }
         public static bool GetMouseButton(int button) { return button == 0 && pressed; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !pressed && wasPressed; }
     }
 
     public static class Screen
