@@ -98,7 +98,7 @@ public static class Program
             if (c is Text text) shows = "\"" + text.text + "\"" + Alpha(text.color.a);
             else if (c is TextMesh mesh) shows = "\"" + mesh.text + "\"" + Alpha(mesh.color.a);
             else if (c is Image image) shows = (image.sprite == null ? "image" : image.sprite.name) + Alpha(image.color.a * image.crossFadeAlpha) + (image.fillAmount < 1f ? " fill " + image.fillAmount.ToString("0.00") : "");
-            else if (c is RawImage raw) shows = (raw.texture == null ? "no picture" : raw.texture.name + " " + raw.texture.width + "x" + raw.texture.height) + Alpha(raw.color.a);
+            else if (c is RawImage raw) shows = (raw.texture == null ? "no picture" : "picture " + raw.texture.name + " " + raw.texture.width + "x" + raw.texture.height) + Alpha(raw.color.a);
             else if (c is SpriteRenderer sprite) shows = (sprite.sprite == null ? "sprite" : sprite.sprite.name) + Alpha(sprite.color.a);
             if (shows != null) Console.WriteLine("  " + c.gameObject.name + ": " + shows);
         }

@@ -244,14 +244,17 @@ namespace UnityEngine
         public string text { get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture {
             get {
-                Texture2D t = new Texture2D(8, 8);
+                Texture2D t = new Texture2D(8, 8) { name = System.IO.Path.GetFileNameWithoutExtension(url) };
                 t.LoadImage(bytes);
                 return t;
             }
         }
 
+        readonly string url;
+
         public WWW(string url)
         {
+            this.url = url;
             fetch = Fetch(url);
         }
 
