@@ -58,7 +58,7 @@ public class JobTests : GameTest
         Assert.Equal(GameModeManager.FLAT, PlayerPrefs.GetString(GameModeManager.MODE_PREFAB));
         Assert.Equal("StairManager_flat", StairManager.Instance.name);
         Assert.True(GlobalData.isInGamePlay);
-        Assert.Equal(1, Object.FindObjectsOfType<StairManager>().Length);
+        Assert.Single(Object.FindObjectsOfType<StairManager>());
     }
 
     [Fact]
