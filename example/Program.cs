@@ -34,7 +34,7 @@ public static class Program
         if (words.Length == 0) return;
         switch (words[0]) {
             case "wait": Host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "tap": Press(pointer, 1); break;
+            case "tap": Tap(); break;
             case "click": Click(string.Join(" ", words.Skip(1))); break;
             case "pointer": pointer = new Vector2(float.Parse(words[1]), float.Parse(words[2])); Host.SetPointer(pointer, false); break;
             case "drag": Drag(float.Parse(words[1])); break;
@@ -45,11 +45,11 @@ public static class Program
         }
     }
 
-    static void Press(Vector2 at, int frames)
+    static void Tap()
     {
-        Host.SetPointer(at, true);
-        for (int i = 0; i < frames; i++) Host.Frame();
-        Host.SetPointer(at, false);
+        Host.SetPointer(pointer, true);
+        Host.Frame();
+        Host.SetPointer(pointer, false);
         Host.Frame();
     }
 
@@ -74,7 +74,7 @@ public static class Program
         foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name)) {
             Button button = g.GetComponent<Button>();
             IPointerClickHandler handler = g.GetComponent<IPointerClickHandler>();
-            if (button == null || !button.enabled || !button.interactable) button = null;
+            if (button == null || !button.enabled) button = null;
             if (button == null && handler == null) continue;
             try {
                 if (button != null) button.onClick.Invoke();

@@ -21,14 +21,12 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public class Collider : Behaviour
     {
         public bool isTrigger;
-        internal virtual bool Bounds(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
+        internal virtual void Bounds(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; }
     }
 
     /// <summary>An axis-aligned box: the object's rotation is not applied.</summary>
@@ -36,14 +34,13 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
-        internal override bool Bounds(out Vector3 min, out Vector3 max)
+        internal override void Bounds(out Vector3 min, out Vector3 max)
         {
             Vector3 c = transform.position + Vector3.Scale(transform.lossyScale, center);
             Vector3 half = Vector3.Scale(transform.lossyScale, size) * 0.5f;
             half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z));
             min = c - half;
             max = c + half;
-            return true;
         }
     }
 
@@ -94,7 +91,7 @@ namespace UnityEngine
                 }
                 if (missed || inside || near >= best) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = box, distance = near, point = origin + d * near };
+                hitInfo = new RaycastHit { collider = box };
             }
             return hitInfo.collider != null;
         }
@@ -337,12 +334,7 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
-
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();

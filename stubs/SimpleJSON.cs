@@ -39,7 +39,7 @@ namespace SimpleJSON
         }
 
         public int AsInt { get { return double.TryParse(Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? (int)d : 0; } }
-        public bool AsBool { get { return Value == "true" || (Value != null && Value != "0" && AsInt != 0); } }
+        public bool AsBool { get { return Value == "true" || AsInt != 0; } }
 
         public static explicit operator string(JSONNode node) { return node == null ? null : node.Value; }
     }

@@ -25,10 +25,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
-        public override bool Equals(object o) { return o is Object u ? this == u : (o == null && destroyed); }
-        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original); }
         public static void Destroy(Object o) { Host.Destroy(o); }
@@ -99,9 +95,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
     }
 
     public enum Space { World, Self }
