@@ -36,7 +36,16 @@ public class IncentiveService : MonoBehaviour
     {
         if (IStore.GetBalance("vc") >= IStore.ITEM_PRICE && PurchaseManager.Insatnce.IsCharactersAvailable())
         {
-            PurchaseManager.Insatnce.UnlockRandomCharacter();
+            try
+            {
+                PurchaseManager.Insatnce.UnlockRandomCharacter();
+            }
+            catch (System.InvalidOperationException)
+            {
+                // Only items that are never given out (index 0 of their row) are still locked.
+                SoundManager.Instance.PlaySound(SoundManager.Instance.notEnoughRuby);
+                return;
+            }
             ContextMenu.Instance.UIRubyBalance.text = IStore.GetBalance("vc").ToString();
             SoundManager.Instance.PlaySound(SoundManager.Instance.celebrate);
         }

@@ -550,11 +550,12 @@ public class PurchaseManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Despite its name, this returns true when any character (non-ball) item is still locked.
+    /// Despite its name, this returns true when any character (non-ball) item other than index 0,
+    /// which is never given out, is still locked.
     /// </summary>
     bool IsNoBallCharacterAvailable()
     {
-        for (int i = 0; i < characterList.Count; i++)
+        for (int i = 1; i < characterList.Count; i++)
         {
             if (!IStore.IsPurchased(characterList[i].name))
             {

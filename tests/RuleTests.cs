@@ -187,6 +187,13 @@ public class RuleTests : GameTest
         Assert.Equal(0, IStore.GetBalance("vc"));
         Assert.False(IStore.Buy("char2"));
         Assert.False(IStore.IsPurchased("char2"));
+        IStore.Give("vc", 200);
+        Assert.True(PurchaseManager.Insatnce.UnlockRandomCharacter().GetComponent<PlayerInfo>().isBall);
+        IStore.Give("char2", 1);
+        IStore.Give("char3", 1);
+        Do("click Back", "click UnloackCharacter");
+        Assert.Equal(100, IStore.GetBalance("vc"));
+        Assert.Equal(2, Output.Split("[sound] notEnoughRuby").Length - 1);
     }
 
     [Fact]
