@@ -94,7 +94,8 @@ public class StairManager : MonoBehaviour
 
     /// <summary>
     /// Each tap stops the sliding Body where it is and colours it; a freeze close to the node is
-    /// perfect and earns the bonus.
+    /// perfect and earns the bonus; one beyond freezeDistance, where the ball will not land, sets
+    /// the slash or one-chance mode's falling flag, so the ball's next hop is the short one.
     /// </summary>
     public void FreezeStairBody()
     {
@@ -107,6 +108,11 @@ public class StairManager : MonoBehaviour
         if (Mathf.Abs(stair.Offset) <= perfectDistance)
         {
             BonusScoreHandler.Instance.ShowBonusEffect();
+        }
+        else if (Mathf.Abs(stair.Offset) > freezeDistance)
+        {
+            GlobalData.isToFallBallInSlashMode |= GameModeManager.GAME_MODE == GameModeManager.SLASH;
+            GlobalData.isToFallBallInOneChanceMode |= GameModeManager.GAME_MODE == GameModeManager.ONE_CHANCE;
         }
     }
 

@@ -80,17 +80,26 @@ public class RuleTests : GameTest
             ball.Jump();
             return ball.jumpDuration;
         };
+        System.Action<string, float> freeze = (mode, offset) => {
+            GameModeManager.GAME_MODE = mode;
+            StairManager.Instance.firstStair.Slide();
+            StairManager.Instance.firstStair.SetOffset(offset);
+            StairManager.Instance.FreezeStairBody();
+        };
         Difficulty.BALL_JUMP_DURATION = 0.8f;
         Assert.Equal(0.8f, jump(GameModeManager.CLASSIC));
-        GlobalData.isToFallBallInSlashMode = true;
-        Assert.Equal(0.3f, jump(GameModeManager.SLASH));
+        freeze(GameModeManager.SLASH, 0.3f);
+        Assert.Equal(0.8f, jump(GameModeManager.SLASH));
         Stair[] stairs = Object.FindObjectsOfType<Stair>();
         StairManager.Instance.lastFixedStair = stairs.First(s => Vector3.Distance(s.Body.transform.position, ball.transform.position) < 2f);
         Assert.Equal(Difficulty.ONE_CHANCE_BALL_JUMP_DURATION, jump(GameModeManager.ONE_CHANCE));
         StairManager.Instance.lastFixedStair = stairs.Last();
         Assert.Equal(Difficulty.ONE_CHANCE_BALL_JUMP_DURATION - 0.25f, jump(GameModeManager.ONE_CHANCE));
-        GlobalData.isToFallBallInOneChanceMode = true;
+        freeze(GameModeManager.ONE_CHANCE, -2f);
         Assert.Equal(0.3f, jump(GameModeManager.ONE_CHANCE));
+        Assert.Equal(0.8f, jump(GameModeManager.SLASH));
+        freeze(GameModeManager.SLASH, 2f);
+        Assert.Equal(0.3f, jump(GameModeManager.SLASH));
     }
 
     [Fact]
