@@ -9,7 +9,7 @@ public class CelebrationParticleSystem : MonoBehaviour
 
     void OnEnable()
     {
-        if (particle != null) particle.Play();
+        particle.Play();
     }
 
     public void Disable()

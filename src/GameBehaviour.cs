@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class GameBehaviour
@@ -10,7 +9,11 @@ public class GameBehaviour
     /// </summary>
     public static int UniqueRandomNumber(int max, List<int> used)
     {
-        List<int> free = Enumerable.Range(0, max + 1).Where((n) => !used.Contains(n)).ToList();
+        List<int> free = new List<int>();
+        for (int i = 0; i <= max; i++)
+        {
+            if (!used.Contains(i)) free.Add(i);
+        }
         if (free.Count == 0) throw new System.InvalidOperationException("Every number from 0 to " + max + " is used.");
         int number = free[Random.Range(0, free.Count)];
         used.Add(number);

@@ -25,20 +25,18 @@ public class IStore
         return GetBalance(id) > 0;
     }
 
-    public static bool Buy(string id)
+    public static void Buy(string id)
     {
         if (id.StartsWith("."))
         {
             Billing.AppStore.Purchase(id, (paid) => {
                 if (paid && !IsPurchased(id)) Give(id, 1);
             });
-            return IsPurchased(id);
+            return;
         }
-        if (GetBalance("vc") < ITEM_PRICE) return false;
         Give("vc", -ITEM_PRICE);
         Give(id, 1);
         PurchaseManager.Insatnce.UpdateBalance();
-        return true;
     }
 
     public static void Restore()

@@ -46,7 +46,6 @@ public class IncentiveService : MonoBehaviour
                 SoundManager.Instance.PlaySound(SoundManager.Instance.notEnoughRuby);
                 return;
             }
-            ContextMenu.Instance.UIRubyBalance.text = IStore.GetBalance("vc").ToString();
             SoundManager.Instance.PlaySound(SoundManager.Instance.celebrate);
         }
         else

@@ -23,7 +23,7 @@ public class ObjectPool
     {
         foreach (GameObject item in list)
         {
-            if (item != null && !item.activeSelf) return item;
+            if (!item.activeSelf) return item;
         }
         return Create(prefab, parent, list);
     }

@@ -50,7 +50,7 @@ public class StairManager : MonoBehaviour
         stair.transform.rotation = turn;
         stair.transform.SetParent(stairsPerBox > 0 ? Box(box, stair.transform.position) : transform);
         stair.SetOffset(-stair.slideDistance);
-        if (stair.ruby != null) stair.ruby.SetActive(Random.value < rubyChance);
+        stair.ruby.SetActive(Random.value < rubyChance);
         last.node.nextNode = stair.node;
         stairs.Add(stair);
         stairNumber++;
@@ -71,7 +71,7 @@ public class StairManager : MonoBehaviour
 
     public Stair MovingStair()
     {
-        return stairs.Find((s) => s != null && s.isToMove);
+        return stairs.Find((s) => s.isToMove);
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public class StairManager : MonoBehaviour
     /// </summary>
     public bool IsToFreezeStairBody()
     {
-        Stair stair = stairs.Find((s) => s != null && s.node == GamePlay.Instance.currentNode.nextNode);
+        Stair stair = stairs.Find((s) => s.node == GamePlay.Instance.currentNode.nextNode);
         return stair != null && Mathf.Abs(stair.Offset) <= freezeDistance;
     }
 
@@ -149,7 +149,7 @@ public class StairManager : MonoBehaviour
     {
         foreach (Stair stair in stairs)
         {
-            if (stair.ruby != null && stair.ruby.activeSelf) stair.ruby.AddComponent<Rigidbody>();
+            if (stair.ruby.activeSelf) stair.ruby.AddComponent<Rigidbody>();
         }
     }
 }

@@ -199,8 +199,8 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGB24 }
+    public enum TextureWrapMode { Clamp }
 
     public class Texture : Object
     {
@@ -226,6 +226,8 @@ namespace UnityEngine
             return true;
         }
         public byte[] EncodeToPNG() { return png; }
+        // No renderer runs here, so a capture holds no pixels: the share sheet gets a blank
+        // screen-size picture.
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }
@@ -237,7 +239,6 @@ namespace UnityEngine
         byte[] bytes;
         internal readonly System.Threading.Tasks.Task fetch;
         public string error { get; private set; }
-        public bool isDone { get { return fetch.IsCompleted; } }
         public string text { get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture {
             get {

@@ -44,7 +44,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -95,10 +94,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public T GetComponent<T>() { return owner.GetComponent<T>(); }
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -147,8 +145,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
+            localRotation = localRotation * Quaternion.Euler(eulers);
         }
     }
 

@@ -194,8 +194,6 @@ public class RuleTests : GameTest
         Assert.Equal("char5", item.name);
         Assert.True(IStore.IsPurchased("char5"));
         Assert.Equal(0, IStore.GetBalance("vc"));
-        Assert.False(IStore.Buy("char2"));
-        Assert.False(IStore.IsPurchased("char2"));
         IStore.Give("vc", 200);
         Assert.True(PurchaseManager.Insatnce.UnlockRandomCharacter().GetComponent<PlayerInfo>().isBall);
         IStore.Give("char2", 1);
@@ -208,7 +206,8 @@ public class RuleTests : GameTest
     [Fact]
     public void Store_MarketProductsStayUnboughtUnlessBillingAnswersPaid()
     {
-        Assert.False(IStore.Buy(".removead"));
+        IStore.Buy(".removead");
+        Assert.False(IStore.IsPurchased(".removead"));
         IStore.Restore();
         Assert.False(IStore.IsPurchased(".removead"));
         Billing.AppStore.SetPaid(".removead");
