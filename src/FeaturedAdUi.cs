@@ -92,6 +92,7 @@ public class FeaturedAdUi : MonoBehaviour {
         if (!close && closeTransition) {
             counter = fadeDelay;
             enabled = true;
+            show = false;
             close = true;
             enable = true;
             enableImageClick = false;

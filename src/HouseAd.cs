@@ -83,7 +83,7 @@ public sealed class HouseAd : MonoBehaviour {
     /// </summary>
     public static HouseAdInfo[] allPerfectHouseAd { get { return self.allPerfectHouseAdInfo; } }
     /// <summary>
-    /// Filterd HouseAd with No Broken And Featured HouseAd.
+    /// Filterd HouseAd with No Broken Featured Ad.
     /// </summary>
     public static HouseAdInfo[] allPerfectFeaturedAd { get { return self.allPerfectFeaturedAdInfo; } }
     public static HouseAdInfo[] allPerfectPreloadedHouseaAd {
@@ -117,7 +117,7 @@ public sealed class HouseAd : MonoBehaviour {
     /// Is HouseAd Config Json Loaded From Remote or not.
     /// </summary>
     public static bool IsRemoteJsonLoaded { get { return self.isRemoteJsonLoaded; } }
-    public static bool IsPreloadedJsonLoaded { get { return self.isRemoteJsonLoaded; } }
+    public static bool IsPreloadedJsonLoaded { get { return self.allPreloadedHouseAdInfo != null; } }
     /// <summary>
     /// Remote House Ad Config Json String.
     /// </summary>
@@ -280,7 +280,7 @@ public sealed class HouseAd : MonoBehaviour {
                 _allPerfectHouseAdInfo++;
             }
 
-            if (!allHouseAdInfo[i].isBroken && allHouseAdInfo[i].featured) {
+            if (allHouseAdInfo[i].featured) {
                 allPerfectFeaturedAdInfo[_allPerfectFeaturedAdInfo] = allHouseAdInfo[i];
                 _allPerfectFeaturedAdInfo++;
             }
@@ -327,9 +327,10 @@ public sealed class HouseAd : MonoBehaviour {
                 Debug.Log("HOUSE AD : ERROR WHEN DOWNLOADING (" + _buildId.ToUpper() + ") | ERROR : " + www.error);
         }
         else {
+            Texture2D texture = www.texture;
             if (type == HouseAdType.HouseAd) {
                 totalPerfectHouseAdInfo++;
-                allHouseAdInfo[adIndex].texture = www.texture;
+                allHouseAdInfo[adIndex].texture = texture;
                 allHouseAdInfo[adIndex].isBroken = false;
                 allHouseAdInfo[adIndex].loadedFromRemote = true;
                 allHouseAdInfo[adIndex].loadedFromDisc = false;
@@ -337,13 +338,13 @@ public sealed class HouseAd : MonoBehaviour {
             }
             else if (type == HouseAdType.FeaturedAd) {
                 totalPerfectFeaturedAdInfo++;
-                allHouseAdInfo[adIndex].featuredAdInfo.texture = www.texture;
+                allHouseAdInfo[adIndex].featuredAdInfo.texture = texture;
                 allHouseAdInfo[adIndex].featuredAdInfo.texture.wrapMode = TextureWrapMode.Clamp;
                 allHouseAdInfo[adIndex].featuredAdInfo.isBroken = false;
                 allHouseAdInfo[adIndex].featured = true;
             }
             DeleteFromDisc(storePath);
-            SaveToDisc(storePath, www.texture);
+            SaveToDisc(storePath, texture);
             if (debug)
                 Debug.Log("HOUSE AD : DOWNLOADING COMPLETE (" + _buildId.ToUpper() + ")");
         }
@@ -353,10 +354,10 @@ public sealed class HouseAd : MonoBehaviour {
         if (IsInImageDirectory(path) && File.Exists(path)) {
             byte[] fileData = File.ReadAllBytes(path);
             Texture2D texture = new Texture2D(1, 1);
-            texture.LoadImage(fileData);
+            bool loaded = texture.LoadImage(fileData);
             texture.wrapMode = TextureWrapMode.Clamp;
 
-            if (texture == null) {
+            if (!loaded) {
                 if (type == HouseAdType.HouseAd) {
                     allHouseAdInfo[adIndex].isBroken = true;
                 }
@@ -416,7 +417,7 @@ public sealed class HouseAd : MonoBehaviour {
                         self.featuredAdInfosForRandom.Add(featuredAds[i]);
                     }
                 }
-                featuredAdInfo = GetRandomFeaturedAdInternal(self.featuredAdInfosForRandom);
+                featuredAdInfo = self.featuredAdInfosForRandom.Count > 0 ? GetRandomFeaturedAdInternal(self.featuredAdInfosForRandom) : GetRandomFeaturedAdInternal(featuredAds);
             }
             else {
                 featuredAdInfo = GetRandomFeaturedAdInternal(featuredAds);

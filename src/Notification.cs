@@ -402,7 +402,7 @@ public class Notification : MonoBehaviour
         StartCoroutine(Action.ZoomTo(UIProgressBarLoading, Vector3.zero, 0.2f));
         // The target of -0.1 goes slightly below zero, likely so the fade reaches full
         // transparency.
-        StartCoroutine(Action.FadeTo(UIProgressBarPanel, -0.1f, 0.2f));
+        StartCoroutine(Action.FadeTo(NotificationPanel, -0.1f, 0.2f));
 
         yield return PV.P2;
 

@@ -19,7 +19,7 @@ public class HouseAdTests : GameTest
     const string JSON = @"{""success"":true,""games"":[
         {""buildId"":""alpha"",""ios"":""https://apps.example/ios/alpha"",""android"":""https://apps.example/android/alpha"",""image"":""http://mygames.example/alpha.png"",""featuredImage"":""http://mygames.example/alpha_featured.png"",""featured"":true,""updated"":3},
         {""buildId"":""beta"",""ios"":""https://apps.example/ios/beta"",""android"":""https://apps.example/android/beta"",""image"":""http://mygames.example/beta.png"",""featuredImage"":"""",""featured"":false,""updated"":2},
-        {""buildId"":""broken"",""ios"":""x"",""android"":""x"",""image"":""http://mygames.example/missing.png"",""featuredImage"":"""",""featured"":false,""updated"":1}]}";
+        {""buildId"":""broken"",""ios"":""x"",""android"":""x"",""image"":""http://mygames.example/missing.png"",""featuredImage"":""http://mygames.example/broken_featured.png"",""featured"":true,""updated"":1}]}";
 
     public HouseAdTests()
     {
@@ -59,12 +59,13 @@ public class HouseAdTests : GameTest
         FramesUntil(() => HouseAd.isReady);
         Assert.Equal(3, HouseAd.totalHouseAd);
         Assert.Equal(new[] { "https://apps.example/android/alpha", "https://apps.example/android/beta" }, HouseAd.allPerfectHouseAd.Select(a => a.getUrlBasedOnPlatform));
-        Assert.Single(HouseAd.allPerfectFeaturedAd);
+        Assert.Equal(new[] { "https://apps.example/android/alpha", "x" }, HouseAd.allPerfectFeaturedAd.Select(a => a.getUrlBasedOnPlatform));
         string images = Path.Combine(dataPath, "HouseAd", HouseAd.HOUSE_AD_DIRECTORY);
         Assert.True(File.Exists(Path.Combine(images, "alpha.png")) && File.Exists(Path.Combine(images, "alpha_featured.png")));
 
         Do("click MoreGames", "wait 0.1");
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<MoreGameUiItem>().Length);
+        PlayerPrefs.SetInt(HouseAd.LAST_SHOWED_FEATURED_AD_STRING, 1);
         Do("click MoreGameItem(Clone)", "click Back", "click Play", "wait 1");
         Assert.Contains("[url] https://apps.example/android/alpha", Output);
         Assert.Equal(8, Find("FeaturedAdImage").GetComponent<UnityEngine.UI.RawImage>().texture.width);
@@ -76,7 +77,7 @@ public class HouseAdTests : GameTest
         Restart();
         Do("wait 3.5");
         FramesUntil(() => HouseAd.isReady);
-        Assert.Equal(requested + 1, imageRequests);
+        Assert.Equal(requested + 2, imageRequests);
         Assert.True(HouseAd.allPerfectHouseAd.All(a => a.loadedFromDisc));
     }
 }

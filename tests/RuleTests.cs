@@ -177,6 +177,8 @@ public class RuleTests : GameTest
             Assert.Equal(2, picked.updated);
             PlayerPrefs.SetInt(HouseAd.LAST_SHOWED_FEATURED_AD_STRING, 1);
         }
+        ads[1].updated = 1;
+        Assert.True(HouseAd.GetRandomFeaturedAd(ads, out HouseAdInfo same));
     }
 
     [Fact]
