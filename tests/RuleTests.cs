@@ -178,7 +178,7 @@ public class RuleTests : GameTest
             PlayerPrefs.SetInt(HouseAd.LAST_SHOWED_FEATURED_AD_STRING, 1);
         }
         ads[1].updated = 1;
-        Assert.True(HouseAd.GetRandomFeaturedAd(ads, out HouseAdInfo same));
+        Assert.True(HouseAd.GetRandomFeaturedAd(ads, out _));
     }
 
     [Fact]
