@@ -39,7 +39,7 @@ public class Difficulty : MonoBehaviour
     /// Key 1 lets the first point change the jump time; with the value equal to key 0's, classic
     /// play still stays at 1 second until score 10.
     /// </summary>
-    public Dictionary<int, float> ballJumptDuration = new Dictionary<int, float>()
+    public Dictionary<int, float> ballJumpDuration = new Dictionary<int, float>()
     {
         {0 , 1f},
         {1 , 1f},
@@ -50,7 +50,7 @@ public class Difficulty : MonoBehaviour
     };
     
     //-----ONE CHANCE MODE-----//
-    public Dictionary<int, float> oneChanceBallJumptDuration = new Dictionary<int, float>()
+    public Dictionary<int, float> oneChanceBallJumpDuration = new Dictionary<int, float>()
     {
         {0 , 0.7f},
         {1 , 0.6f},
@@ -61,8 +61,8 @@ public class Difficulty : MonoBehaviour
     };
     
     /// <summary>
-    /// Shares its keys with the one-chance jump table and with ballJumptDuration, because Update
-    /// looks them up after a ContainsKey on ballJumptDuration only.
+    /// Shares its keys with the one-chance jump table and with ballJumpDuration, because Update
+    /// looks them up after a ContainsKey on ballJumpDuration only.
     /// </summary>
     public Dictionary<int, float> oneChanceStairRandomSpeed = new Dictionary<int, float>()
     {
@@ -94,8 +94,8 @@ public class Difficulty : MonoBehaviour
 
         MIN_STAIR_MOVE_DURATION = stairMoveMinDurationList[0];
         MAX_STAIR_MOVE_DURATION = stairMoveMaxDurationList[0];
-        BALL_JUMP_DURATION = ballJumptDuration[0];
-        ONE_CHANCE_BALL_JUMP_DURATION= oneChanceBallJumptDuration[0];
+        BALL_JUMP_DURATION = ballJumpDuration[0];
+        ONE_CHANCE_BALL_JUMP_DURATION= oneChanceBallJumpDuration[0];
         ONE_CHANCE_STAIR_RANDOM_SPEED = oneChanceStairRandomSpeed[0];
     }
 
@@ -113,16 +113,16 @@ public class Difficulty : MonoBehaviour
 
         // In one-chance mode only the one-chance values advance and BALL_JUMP_DURATION stays as it
         // was.
-        if (ballJumptDuration.ContainsKey(ScoreManager.score))
+        if (ballJumpDuration.ContainsKey(ScoreManager.score))
         {
             if (GameModeManager.GAME_MODE == GameModeManager.ONE_CHANCE)
             {
-                ONE_CHANCE_BALL_JUMP_DURATION= oneChanceBallJumptDuration[ScoreManager.score];
+                ONE_CHANCE_BALL_JUMP_DURATION= oneChanceBallJumpDuration[ScoreManager.score];
                 ONE_CHANCE_STAIR_RANDOM_SPEED = oneChanceStairRandomSpeed[ScoreManager.score];
             }
             else
             {
-                BALL_JUMP_DURATION = ballJumptDuration[ScoreManager.score];
+                BALL_JUMP_DURATION = ballJumpDuration[ScoreManager.score];
             }
         }
     }

@@ -86,7 +86,7 @@ public sealed class HouseAd : MonoBehaviour {
     /// Filterd HouseAd with No Broken Featured Ad.
     /// </summary>
     public static HouseAdInfo[] allPerfectFeaturedAd { get { return self.allPerfectFeaturedAdInfo; } }
-    public static HouseAdInfo[] allPerfectPreloadedHouseaAd {
+    public static HouseAdInfo[] allPerfectPreloadedHouseAd {
         get {
             self.LoadPreloadedHouseAd();
             return self.allPerfectPreloadedHouseAdInfo; }

@@ -36,7 +36,7 @@ public class IStore
         }
         Give("vc", -ITEM_PRICE);
         Give(id, 1);
-        PurchaseManager.Insatnce.UpdateBalance();
+        PurchaseManager.Instance.UpdateBalance();
     }
 
     public static void Restore()

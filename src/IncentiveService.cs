@@ -34,11 +34,11 @@ public class IncentiveService : MonoBehaviour
 
     public void UnlockCharacter()
     {
-        if (IStore.GetBalance("vc") >= IStore.ITEM_PRICE && PurchaseManager.Insatnce.IsCharactersAvailable())
+        if (IStore.GetBalance("vc") >= IStore.ITEM_PRICE && PurchaseManager.Instance.IsCharactersAvailable())
         {
             try
             {
-                PurchaseManager.Insatnce.UnlockRandomCharacter();
+                PurchaseManager.Instance.UnlockRandomCharacter();
             }
             catch (System.InvalidOperationException)
             {

@@ -21,7 +21,7 @@ public class ModeSelect : MonoBehaviour
     /// Waits, then scrolls from endPosition to startPosition and back, each pass taking duration
     /// seconds; t can overshoot 1 on the last frame and Lerp clamps it.
     /// </summary>
-    IEnumerator AutoScroll(ScrollRect srollRect, float startPosition, float endPosition, float duration)
+    IEnumerator AutoScroll(ScrollRect scrollRect, float startPosition, float endPosition, float duration)
     {
         yield return PV.P3;
         
@@ -31,7 +31,7 @@ public class ModeSelect : MonoBehaviour
             // With duration 0.5 and a 60 fps frame, t grows by about 0.033, so a pass takes
             // roughly 30 frames.
             t += Time.deltaTime / duration;
-            srollRect.verticalNormalizedPosition = Mathf.Lerp(endPosition, startPosition, t);
+            scrollRect.verticalNormalizedPosition = Mathf.Lerp(endPosition, startPosition, t);
             yield return null;
         }
         
@@ -39,7 +39,7 @@ public class ModeSelect : MonoBehaviour
         while (T < 1)
         {
             T += Time.deltaTime / duration;
-            srollRect.verticalNormalizedPosition = Mathf.Lerp(startPosition, endPosition, T);
+            scrollRect.verticalNormalizedPosition = Mathf.Lerp(startPosition, endPosition, T);
             yield return null;
         }
     }

@@ -28,7 +28,7 @@ public class MoreGamesUi : MonoBehaviour
             }
         } else {
             for (int i=0; i< HouseAd.totalPerfectPreloadedHouseAd; ++i) {
-                CreateItem(HouseAd.allPerfectPreloadedHouseaAd[i].texture, HouseAd.allPerfectPreloadedHouseaAd[i].getUrlBasedOnPlatform);
+                CreateItem(HouseAd.allPerfectPreloadedHouseAd[i].texture, HouseAd.allPerfectPreloadedHouseAd[i].getUrlBasedOnPlatform);
             }
         }
     }

@@ -22,6 +22,6 @@ public class PlayerInfo : MonoBehaviour {
 
     public void Select()
     {
-        PurchaseManager.Insatnce.Select(this);
+        PurchaseManager.Instance.Select(this);
     }
 }

@@ -14,7 +14,7 @@ public class PurchaseManager : MonoBehaviour {
     const string BALANCE_TAG = "Balance";
     const string BALL_LOCK_INFO = "BallLockInfo";
     const string CHARACTER_LOCK_INFO = "CharacterLockInfo";
-    public static PurchaseManager Insatnce;
+    public static PurchaseManager Instance;
     public Sprite selectedSprite;
     public Sprite deselectedSprite;
 
@@ -39,12 +39,12 @@ public class PurchaseManager : MonoBehaviour {
     void Awake()
     {
 
-        if (Insatnce == null)
+        if (Instance == null)
         {
             // Survives scene loads, so the saved selection and the lists built in Init persist.
             // Duplicates created by reloading a scene are destroyed.
             DontDestroyOnLoad(gameObject);
-            Insatnce = this;
+            Instance = this;
         }
         else
         {

@@ -36,7 +36,7 @@ public class ScoreManager : MonoBehaviour {
         score++;
         UIGamePlayScore.gameObject.transform.localScale = PV.V_1_1_1;
         UIGamePlayScore.text = score.ToString();
-        SocialService.Instance.UnlockAchivementCheck();
+        SocialService.Instance.UnlockAchievementCheck();
     }
 
     /// <summary>

@@ -68,13 +68,13 @@ public class SocialService : MonoBehaviour {
 
     /// <summary>
     /// Activate must run before any Social call so they go through Play Games;
-    /// UnlockPreviousAchivements does nothing until the user is signed in.
+    /// UnlockPreviousAchievements does nothing until the user is signed in.
     /// </summary>
     void Start() {
         GooglePlayGames.PlayGamesPlatform.Activate();
         CheckLogin();
         InitFacebook();
-        Instance.UnlockPreviousAchivements();
+        Instance.UnlockPreviousAchievements();
     }
 
     void Init() {
@@ -91,7 +91,7 @@ public class SocialService : MonoBehaviour {
     /// Re-reports every threshold at or below the stored best for the current mode, so achievements
     /// earned offline or before sign-in are granted. Covers reverse, flat and vanish only.
     /// </summary>
-    private void UnlockPreviousAchivements() {
+    private void UnlockPreviousAchievements() {
         int highScore = 0;
         if (GameModeManager.GAME_MODE == "reverse") {
             highScore = PlayerPrefs.GetInt("key_hs_reverse");
@@ -151,7 +151,7 @@ public class SocialService : MonoBehaviour {
     /// Called after every point; reporting an already unlocked achievement again only repeats a
     /// 100% progress report.
     /// </summary>
-    public void UnlockAchivementCheck() {
+    public void UnlockAchievementCheck() {
         if (GameModeManager.GAME_MODE == "classic") {
             if (ACHIEVEMENT_IDS_CLASSIC_MODE.ContainsKey(ScoreManager.score)) {
                 UnlockAchievement(ACHIEVEMENT_IDS_CLASSIC_MODE[ScoreManager.score]);
@@ -255,7 +255,7 @@ public class SocialService : MonoBehaviour {
                     SetScore(ScoreManager.highScoreVanishMode, "vanish");
                     SetScore(ScoreManager.highScoreSlashMode, "slash");
                     SetScore(ScoreManager.highScoreOneChanceMode, "one_chance");
-                    Instance.UnlockPreviousAchivements();
+                    Instance.UnlockPreviousAchievements();
                 } else {
                     SetLoginStatus(false);
                     success(false);

@@ -192,12 +192,12 @@ public class RuleTests : GameTest
         Assert.True(Find("CharacterLockInfo").activeSelf);
 
         IStore.Give("vc", 100);
-        GameObject item = PurchaseManager.Insatnce.UnlockRandomCharacter();
+        GameObject item = PurchaseManager.Instance.UnlockRandomCharacter();
         Assert.Equal("char5", item.name);
         Assert.True(IStore.IsPurchased("char5"));
         Assert.Equal(0, IStore.GetBalance("vc"));
         IStore.Give("vc", 200);
-        Assert.True(PurchaseManager.Insatnce.UnlockRandomCharacter().GetComponent<PlayerInfo>().isBall);
+        Assert.True(PurchaseManager.Instance.UnlockRandomCharacter().GetComponent<PlayerInfo>().isBall);
         IStore.Give("char2", 1);
         IStore.Give("char3", 1);
         Do("click Back", "click UnloackCharacter");
@@ -223,14 +223,14 @@ public class RuleTests : GameTest
     {
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         ScoreManager.score = 5;
-        SocialService.Instance.UnlockAchivementCheck();
+        SocialService.Instance.UnlockAchievementCheck();
         Assert.Empty(Social.progress);
         SocialService.Login((done) => { });
-        SocialService.Instance.UnlockAchivementCheck();
+        SocialService.Instance.UnlockAchievementCheck();
         GameModeManager.GAME_MODE = GameModeManager.REVERSE;
-        SocialService.Instance.UnlockAchivementCheck();
+        SocialService.Instance.UnlockAchievementCheck();
         ScoreManager.score = 25;
-        SocialService.Instance.UnlockAchivementCheck();
+        SocialService.Instance.UnlockAchievementCheck();
         Assert.Equal(new[] { "ACHIEVEMENT_ID_CLASSIC_5", "ACHIEVEMENT_ID_REVERSE_25" }, Social.progress.Keys);
 
         Social.progress.Clear();
