@@ -236,9 +236,8 @@ public class Notification : MonoBehaviour
                 UIPAUSEImage.transform.localScale = PV.V_1_1_1;
 
 
-                // Uses the synchronous ShowingPopUP, not the ShowingPopUp coroutine; the two names
-                // differ only in case.
-                ShowingPopUP();
+                // Shows the pop-up at once, without the ShowingPopUp zoom coroutine.
+                ShowPopUpAtOnce();
 
                 break;
 
@@ -365,7 +364,7 @@ public class Notification : MonoBehaviour
 
 
 
-    private void ShowingPopUP()
+    private void ShowPopUpAtOnce()
     {
         canvas.SetActive(true);
         // The value 220 is passed on the byte scale (0–255). FadeTo elsewhere uses 0–1 values.

@@ -518,7 +518,7 @@ public class PurchaseManager : MonoBehaviour {
     {
         bool alreadyGetNewStuff = false;
         GameObject[] gameObjects;
-        if (IsNoBallCharacterAvailable())
+        if (IsAnyCharacterLocked())
         {
             gameObjects = characterList.ToArray();
         }
@@ -550,10 +550,10 @@ public class PurchaseManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Despite its name, this returns true when any character (non-ball) item other than index 0,
-    /// which is never given out, is still locked.
+    /// True when any character (non-ball) item other than index 0, which is never given out, is
+    /// still locked.
     /// </summary>
-    bool IsNoBallCharacterAvailable()
+    bool IsAnyCharacterLocked()
     {
         for (int i = 1; i < characterList.Count; i++)
         {
