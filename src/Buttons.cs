@@ -67,7 +67,7 @@ public class Buttons : MonoBehaviour
 	{
         SoundManager.Instance.PlaySound(SoundManager.Instance.button);
         // Toggles the option panel open or closed on each press.
-        IncentiveService.Instance.fbOption.SetActive(IncentiveService.Instance.fbOption.activeSelf ? false : true);
+        IncentiveService.Instance.fbOption.SetActive(!IncentiveService.Instance.fbOption.activeSelf);
 	}
 
 	public void GameMode ()

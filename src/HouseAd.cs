@@ -540,7 +540,7 @@ public sealed class HouseAd : MonoBehaviour {
         tempPath.Length = 0;
         tempPath.Append(GetPersistentPath()).Append("/HouseAd/").Append(HOUSE_AD_DIRECTORY);
         if (!Directory.Exists(tempPath.ToString())) {
-            DirectoryInfo info = Directory.CreateDirectory(tempPath.ToString());
+            Directory.CreateDirectory(tempPath.ToString());
         }
         return tempPath.ToString();
     }

@@ -35,7 +35,7 @@ public class MoreGamesUi : MonoBehaviour
 
     void CreateItem(Texture2D texture, string url)
     {
-        GameObject obj = Instantiate(itemPrefab) as GameObject;
+        GameObject obj = Instantiate(itemPrefab);
         // Scale is reset after parenting because SetParent keeps world scale and the item would
         // otherwise inherit the parent's scaling.
         obj.transform.SetParent(parent);

@@ -78,7 +78,7 @@ public class Notification : MonoBehaviour
         // The callback fires only after both zoom steps have finished, so callers can start work
         // behind a fully shown bar.
         this.StartCoroutine(ShowingProgressBar((isShown) => {
-            isShowing(isShown ? true : false);
+            isShowing(isShown);
         }));
     }
 
@@ -267,7 +267,7 @@ public class Notification : MonoBehaviour
         // must do it themselves, as the PAUSE branch of Submit does.
         StartCoroutine(ClosingPopUp((isClosed) =>
         {
-            done(isClosed ? true : false);          
+            done(isClosed);
         }));
     }
 

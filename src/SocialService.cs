@@ -341,7 +341,7 @@ public class SocialService : MonoBehaviour {
     /// tries to sign in.
     /// </summary>
     private static bool IsAlreadyLoggedIn() {
-        return PlayerPrefs.GetInt(IS_LOGGED_IN) == 0 ? true : false;
+        return PlayerPrefs.GetInt(IS_LOGGED_IN) == 0;
     }
 
     /// <summary>
@@ -352,7 +352,7 @@ public class SocialService : MonoBehaviour {
     }
 
     static bool IsAchievementAlreadyUnlocked(string id) {
-        return PlayerPrefs.GetInt(id) == 1 ? true : false;
+        return PlayerPrefs.GetInt(id) == 1;
     }
     #endregion
     public void Share(string title , string message){
