@@ -430,7 +430,7 @@ public class Notification : MonoBehaviour
         // simply hidden.
         if (GameModeManager.GAME_MODE == "one_chance")
         {
-            if(SceneManager.GetActiveScene().buildIndex != 0)
+            if(SceneManager.GetActiveScene().buildIndex != (int)Navigation.LEVEL.GAMEPLAY)
             {
                 // The overshoot zoom is done only when the pop-up was opened by OpenPopUp. A
                 // progress-bar-only canvas goes straight to shrinking.

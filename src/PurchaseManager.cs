@@ -63,11 +63,11 @@ public class PurchaseManager : MonoBehaviour {
     /// </summary>
     void OnLevelWasLoaded()
     {
-        if (SceneManager.GetActiveScene().buildIndex == 0)
+        if (SceneManager.GetActiveScene().buildIndex == (int)Navigation.LEVEL.GAMEPLAY)
         {
             GetItem();
         }
-        if(SceneManager.GetActiveScene().buildIndex == 4)
+        if(SceneManager.GetActiveScene().buildIndex == (int)Navigation.LEVEL.PURCHASE)
         {
             GetBalance();
             LoadItems();
@@ -108,7 +108,7 @@ public class PurchaseManager : MonoBehaviour {
     }
     public void CheckItems()
     {
-        if (SceneManager.GetActiveScene().buildIndex == 4)
+        if (SceneManager.GetActiveScene().buildIndex == (int)Navigation.LEVEL.PURCHASE)
         {
             for (int i = 0; i < itemPrefabs.Length; i++)
             {
@@ -210,7 +210,7 @@ public class PurchaseManager : MonoBehaviour {
 
             // Faces each character model sideways at -90° yaw. OnCharacterDeselect turns it back
             // to this angle.
-            item.GetComponent<PlayerInfo>().character.transform.localRotation = Quaternion.Euler(new Vector3(0, -90, 0));
+            item.GetComponent<PlayerInfo>().character.transform.localRotation = Quaternion.Euler(PV.V_0_M90_0);
             PlayerInfo info = item.GetComponent<PlayerInfo>();
             Lock(info);
             if (IStore.IsPurchased(item.name))
@@ -317,7 +317,7 @@ public class PurchaseManager : MonoBehaviour {
         if (item.GetComponent<Button>().enabled == true)
         {
             item.GetComponent<Button>().enabled = false;
-            TransformService.Rotate(item.GetComponent<PlayerInfo>().character.transform, Quaternion.Euler(new Vector3(0, -90, 0)), 0.5f, null);
+            TransformService.Rotate(item.GetComponent<PlayerInfo>().character.transform, Quaternion.Euler(PV.V_0_M90_0), 0.5f, null);
         }
     }
 
@@ -390,7 +390,7 @@ public class PurchaseManager : MonoBehaviour {
             GameObject model = Instantiate(info.character);
             model.transform.parent = Ball.Instance.ballMeshParent.transform;
             model.transform.localPosition = Vector3.zero;
-            model.transform.localScale = new Vector3(1, 1, 1);
+            model.transform.localScale = PV.V_1_1_1;
             Ball.Instance.transform.position = new Vector3(-0.311f, 1.5f, 0.855f);
             Ball.Instance.ballMesh = model;
             // Character models may have no MeshRenderer on the root, so meshRenderer can be null
@@ -447,11 +447,11 @@ public class PurchaseManager : MonoBehaviour {
     }
     public void UpdateBalance()
     {
-        if (SceneManager.GetActiveScene().buildIndex == 0)
+        if (SceneManager.GetActiveScene().buildIndex == (int)Navigation.LEVEL.GAMEPLAY)
         {
             ContextMenu.Instance.UIRubyBalance.text = IStore.GetBalance("vc").ToString();
         }
-        else if(SceneManager.GetActiveScene().buildIndex == 4)
+        else if(SceneManager.GetActiveScene().buildIndex == (int)Navigation.LEVEL.PURCHASE)
         {
             GetBalance();
         }
@@ -480,8 +480,8 @@ public class PurchaseManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Owned items are simply chosen. Otherwise the price is a fixed check of 100 "vc"; IStore.Buy
-    /// is expected to apply any deduction.
+    /// Owned items are simply chosen. Otherwise the price is a fixed check of ITEM_PRICE "vc";
+    /// IStore.Buy is expected to apply any deduction.
     /// </summary>
     public void Select(PlayerInfo info)
     {
@@ -491,7 +491,7 @@ public class PurchaseManager : MonoBehaviour {
             Unlock(info);
             SaveLastPlayerName(info);
         }
-        else if (IStore.GetBalance("vc") >= 100)
+        else if (IStore.GetBalance("vc") >= IStore.ITEM_PRICE)
         {
             IStore.Buy(info.gameObject.name);
             Unlock(info);
